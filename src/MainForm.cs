@@ -13,7 +13,6 @@ using System.Net.Sockets;
 using System.Management;
 using WmiMonitor.UIControls;
 using Microsoft.Win32;
-using Infragistics.Win.UltraWinToolTip;
 using WmiMonitor.Properties;
 using WmiMonitor;
 
@@ -676,7 +675,7 @@ namespace WmiMonitor
             maincontentPanel.SuspendLayout();
             // Setting the text first lets errorLabel_TextChanged resize the error panel. Showing
             // it afterwards makes errorPanel_VisibleChanged size the form to the new height.
-            errorLabel.Text = ex.Message;
+            errorLabel.Text = WmiExceptionHelper.GetUserFriendlyString(ex);
             errorPanel.Visible = true;
 
             // This runs after the error panel is shown, so the global status comes out Critical.

@@ -358,7 +358,7 @@ namespace WmiMonitor
 			{
 				WebRequest req;
 				WebResponse rsp;
-				string url = "http://community.example/productfeeds/xmlfeed.aspx?showfolder=APM";
+				string url = CurrentConfig.Instance.ThwackFeedUrl;
 				url = HttpUtility.UrlPathEncode(url);
 				req = WebRequest.Create(url);
 				req.Proxy = WebRequest.DefaultWebProxy;
@@ -495,7 +495,7 @@ namespace WmiMonitor
 				byte[] data = encoding.GetBytes(postData);
 
 				// build the download url
-				string url = "https://api.community.example/api/downloadfromproduct.ashx";
+				string url = CurrentConfig.Instance.ThwackDownloadUrl;
 				url = HttpUtility.UrlPathEncode(url);
 				// Open the request
 				WebRequest req = WebRequest.Create(url);
@@ -561,7 +561,8 @@ namespace WmiMonitor
 			if (this.listView1.SelectedItems != null && this.listView1.SelectedItems.Count == 1)
 			{
 				ThwackItem info = this.listView1.SelectedItems[0].Tag as ThwackItem;
-				if (info != null)
+				// Without a browser engine there is no document, and the preview is skipped.
+				if (info != null && webBrowser1.Document != null)
 				{
 					webBrowser1.Document.OpenNew(false);
 					string fileIdHtml = string.Format("<p>fileid={0}</p>", info.FileID);

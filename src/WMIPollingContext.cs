@@ -58,6 +58,8 @@ namespace WmiMonitor
                   }
 
                   double value = Double.NaN;
+                  // Each query starts without the previous poll's error.
+                  request.Value.ErrorMessage = string.Empty;
                   try
                   {
                      var query = new ObjectQuery(request.Value.Query);
@@ -85,10 +87,13 @@ namespace WmiMonitor
                   }
 
                   // NaN means no numeric result was found, and the request's Value is set to NaN
-                  // as well.
+                  // as well. A query that failed keeps its own error message.
                   if (Double.IsNaN(value))
                   {
-                     request.Value.ErrorMessage = "No result available for this WMI counter.";
+                     if (request.Value.QueryResponseSucceeded)
+                     {
+                        request.Value.ErrorMessage = "No result available for this WMI counter.";
+                     }
                      request.Value.Value = value;
                   }
                }
