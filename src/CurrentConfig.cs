@@ -19,6 +19,13 @@ namespace WmiMonitor
 
         private Dictionary<string, ApplicationTemplate> _templates = new Dictionary<string, ApplicationTemplate>();
 
+        private CurrentConfig()
+        {
+            ThwackFeedUrl = AppSetting("ThwackFeedUrl", "http://community.example/productfeeds/xmlfeed.aspx?showfolder=APM");
+            ThwackDownloadUrl = AppSetting("ThwackDownloadUrl", "https://api.community.example/api/downloadfromproduct.ashx");
+            ThwackUploadUrl = AppSetting("ThwackUploadUrl", "https://api.community.example/api/uploadfromproduct.ashx");
+        }
+
         public static CurrentConfig Instance
         {
             get { return _instance; }
@@ -110,23 +117,14 @@ namespace WmiMonitor
         }
 
         /// <summary>
-        /// The addresses come from the appSettings of the program's configuration file, so a run
-        /// can point them at another site.
+        /// The addresses come from the appSettings of the program's configuration file, read
+        /// once, so a run can point them at another site.
         /// </summary>
-        public string ThwackFeedUrl
-        {
-            get { return AppSetting("ThwackFeedUrl", "http://community.example/productfeeds/xmlfeed.aspx?showfolder=APM"); }
-        }
+        public string ThwackFeedUrl { get; private set; }
 
-        public string ThwackDownloadUrl
-        {
-            get { return AppSetting("ThwackDownloadUrl", "https://api.community.example/api/downloadfromproduct.ashx"); }
-        }
+        public string ThwackDownloadUrl { get; private set; }
 
-        public string ThwackUploadUrl
-        {
-            get { return AppSetting("ThwackUploadUrl", "https://api.community.example/api/uploadfromproduct.ashx"); }
-        }
+        public string ThwackUploadUrl { get; private set; }
 
         private static string AppSetting(string key, string defaultValue)
         {

@@ -10,7 +10,7 @@ export HOME=$(mktemp -d)
 mkdir -p "$HOME/.mono/registry/CurrentUser/software/microsoft/windows/currentversion/run"
 set +e
 MONO_IOMAP=all xvfb-run -a -s "-screen 0 1024x768x24" mono "$runner" \
-    tests/WmiMonitor.Tests/bin/Debug/net48/WmiMonitor.Tests.dll -parallel none | tee "$HOME/xunit.log"
+    tests/WmiMonitor.Tests/bin/Debug/net48/WmiMonitor.Tests.dll -parallel none "$@" | tee "$HOME/xunit.log"
 status=${PIPESTATUS[0]}
 # The plain closing line: N passed, N failed.
 sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\), Skipped: \([0-9]*\).*/\1 \2 \3 \4/p' "$HOME/xunit.log" |
