@@ -1189,8 +1189,11 @@ namespace WmiMonitor
                 if (ctrl.Visible)
                     minimumHeight += ctrl.Height;
 
-                // enforce layout for fit
-                ctrl.Width = maincontentPanel.ClientRectangle.Width - maincontentPanel.Padding.Horizontal - ctrl.Margin.Horizontal;
+                // enforce layout for fit. A docked control takes its width from the dock layout;
+                // setting it here as well resizes it back and forth, and each resize of a panel
+                // calls this method again.
+                if (ctrl.Dock == DockStyle.None)
+                    ctrl.Width = maincontentPanel.ClientRectangle.Width - maincontentPanel.Padding.Horizontal - ctrl.Margin.Horizontal;
             }
 
             // suspend layout logic in the various components before changing up dimensions
