@@ -40,9 +40,9 @@ namespace WmiMonitor.UIControls
             this.descriptionTxt.AutoEllipsis = true;
             this.descriptionTxt.BackColor = Color.Transparent;
             this.descriptionTxt.ForeColor = Color.WhiteSmoke;
-            this.descriptionTxt.Location = new Point(20, 4);
+            this.descriptionTxt.Location = new Point(20, 2);
             this.descriptionTxt.Name = "descriptionTxt";
-            this.descriptionTxt.Size = new Size(270, 13);
+            this.descriptionTxt.Size = new Size(270, 16);
             // 
             // ErrorItem
             // 

@@ -47,17 +47,17 @@ namespace WmiMonitor.UIControls
             // 
             this.labelTxt.BackColor = Color.Transparent;
             this.labelTxt.ForeColor = Color.WhiteSmoke;
-            this.labelTxt.Location = new Point(20, 4);
+            this.labelTxt.Location = new Point(20, 2);
             this.labelTxt.Name = "labelTxt";
-            this.labelTxt.Size = new Size(70, 13);
+            this.labelTxt.Size = new Size(70, 16);
             // 
             // descriptionTxt
             // 
             this.descriptionTxt.BackColor = Color.Transparent;
             this.descriptionTxt.ForeColor = Color.WhiteSmoke;
-            this.descriptionTxt.Location = new Point(90, 4);
+            this.descriptionTxt.Location = new Point(90, 2);
             this.descriptionTxt.Name = "descriptionTxt";
-            this.descriptionTxt.Size = new Size(90, 13);
+            this.descriptionTxt.Size = new Size(90, 16);
             // 
             // statBar
             // 
