@@ -411,7 +411,7 @@ namespace WmiMonitor
             this.txtPassword.Name = "txtPassword";
             this.txtPassword.Size = new System.Drawing.Size(300, 20);
             this.txtPassword.TabIndex = 5;
-            this.txtPassword.UseSystemPasswordChar = true;
+            this.txtPassword.PasswordChar = '*';
             // 
             // lblCredentialHint
             // 

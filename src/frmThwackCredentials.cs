@@ -107,7 +107,7 @@ namespace WmiMonitor
             this.txtPassword.Name = "txtPassword";
             this.txtPassword.Size = new System.Drawing.Size(240, 20);
             this.txtPassword.TabIndex = 4;
-            this.txtPassword.UseSystemPasswordChar = true;
+            this.txtPassword.PasswordChar = '*';
             // 
             // btnOK
             // 
