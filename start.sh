@@ -22,4 +22,4 @@ CONFIG
 
 mono stubs/Thwack/bin/Debug/net48/ThwackStandIn.exe "$port" "${THWACK_USER:-demo}" "${THWACK_PASSWORD:-demo}" &
 trap 'kill $! 2>/dev/null' EXIT
-MONO_IOMAP=all mono "$out/WmiMonitor.exe"
+MONO_IOMAP=all MONO_HELP_VIEWER=${MONO_HELP_VIEWER:-xdg-open} mono "$out/WmiMonitor.exe"
