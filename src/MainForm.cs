@@ -817,7 +817,7 @@ namespace WmiMonitor
 
                 // create the known monitors file and load with defaults
                 Directory.CreateDirectory(Path.GetDirectoryName(CurrentConfig.Instance.SavedMonitorsFileNameAndLocation));
-                using (FileStream fs = new FileStream(CurrentConfig.Instance.SavedMonitorsFileNameAndLocation, FileMode.OpenOrCreate))
+                using (FileStream fs = new FileStream(CurrentConfig.Instance.SavedMonitorsFileNameAndLocation, FileMode.Create))
                 {
                     fs.Write(Resources.DefaultAppMonitors, 0, Resources.DefaultAppMonitors.Length);
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using WmiMonitor.UIControls;
@@ -34,12 +35,23 @@ namespace WmiMonitor.Tests
         public void FirstStartWithAPreBuiltMonitorPollsItAtOnce()
         {
             WriteHost("server1", null, null, "Win32_PerfFormattedData_PerfOS_Memory.AvailableMBytes=100");
+            // a saved-monitors file longer than the defaults, which the first run replaces
+            string saved = CurrentConfig.Instance.SavedMonitorsFileNameAndLocation;
+            Directory.CreateDirectory(Path.GetDirectoryName(saved));
+            File.WriteAllText(saved, new string(' ', Properties.Resources.DefaultAppMonitors.Length) + "<junk/>");
             using (MainForm form = FirstStart(wizard =>
             {
                 Find<ComboBox>(wizard, "cboHost").Text = "server1";
                 Button next = Find<Button>(wizard, "btnNext");
                 next.PerformClick();
-                Find<ComboBox>(wizard, "cboMonitors").SelectedItem = "Windows Server Health";
+                ComboBox monitors = Find<ComboBox>(wizard, "cboMonitors");
+                monitors.SelectedItem = "Windows Server Health";
+                if (monitors.SelectedItem == null)
+                {
+                    // the pre-built monitors did not load: cancel, and the checks below fail
+                    Find<Button>(wizard, "btnCancel").PerformClick();
+                    return;
+                }
                 next.PerformClick();
                 next.PerformClick();
             }))
