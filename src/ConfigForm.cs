@@ -188,15 +188,12 @@ namespace WmiMonitor
                 return;
             }
 
-            // ask for the thwack account if none is kept
-            if (String.IsNullOrEmpty(CurrentConfig.Instance.ThwackUsername))
+            // ask for the thwack account, filled with the kept one, so a refused account can be entered again
+            using (frmThwackCredentials dlg = new frmThwackCredentials())
             {
-                using (frmThwackCredentials dlg = new frmThwackCredentials())
+                if (dlg.ShowDialog(this) != DialogResult.OK || String.IsNullOrEmpty(CurrentConfig.Instance.ThwackUsername))
                 {
-                    if (dlg.ShowDialog(this) != DialogResult.OK || String.IsNullOrEmpty(CurrentConfig.Instance.ThwackUsername))
-                    {
-                        return;
-                    }
+                    return;
                 }
             }
 
