@@ -55,8 +55,8 @@ namespace WmiMonitor
          {
             // The copy keeps case-insensitive lookup. Keys are removed from the copy while
             // enumerating the original, so the enumerated collection is never modified.
-            Dictionary<string, SettingValue> returnSettings = new Dictionary<string, SettingValue>(settings, StringComparer.InvariantCultureIgnoreCase);
-            foreach (string key in settings.Keys)
+            Dictionary<string, SettingValue> returnSettings = new Dictionary<string, SettingValue>(Settings, StringComparer.InvariantCultureIgnoreCase);
+            foreach (string key in Settings.Keys)
             {
                // Keys starting with "__", such as "__Frequency" and "__Timeout", are reserved and
                // hidden from the user.
@@ -83,26 +83,26 @@ namespace WmiMonitor
          {
             // With no entry, the default is 300 seconds, the same as
             // ApplicationTemplateDefinition.
-            if (!settings.ContainsKey("__Frequency"))
+            if (!Settings.ContainsKey("__Frequency"))
             {
                return TimeSpan.FromSeconds(300);
             }
             else
             {
                // The value is stored as a string of seconds. For example, "600" gives 10 minutes.
-               return TimeSpan.FromSeconds(Convert.ToDouble(settings["__Frequency"].Value));
+               return TimeSpan.FromSeconds(Convert.ToDouble(Settings["__Frequency"].Value));
             }
          }
          set
          {
-            if (!settings.ContainsKey("__Frequency"))
+            if (!Settings.ContainsKey("__Frequency"))
             {
                // continue. setting is only enforced once it is saved to database
-               settings["__Frequency"] = new SettingValue(string.Empty, SettingValueType.Integer, DefaultSettingLevel, true);
+               Settings["__Frequency"] = new SettingValue(string.Empty, SettingValueType.Integer, DefaultSettingLevel, true);
             }
             // Values below the 60-second minimum are clamped. Setting 30 seconds stores "60", and
             // 90 seconds stores "90". The getter does not clamp values stored elsewhere.
-            settings["__Frequency"].Value = ((value < MinPollingFrequencyValue) ? MinPollingFrequencyValue.TotalSeconds : value.TotalSeconds).ToString();
+            Settings["__Frequency"].Value = ((value < MinPollingFrequencyValue) ? MinPollingFrequencyValue.TotalSeconds : value.TotalSeconds).ToString();
          }
       }
 
@@ -110,9 +110,9 @@ namespace WmiMonitor
       {
          get
          {
-            if (settings.ContainsKey("__Frequency"))
+            if (Settings.ContainsKey("__Frequency"))
             {
-               return settings["__Frequency"].SettingLevel;
+               return Settings["__Frequency"].SettingLevel;
             }
             // Reading with no entry gives None or false, but the setters below index the entry
             // directly and need it to exist first.
@@ -120,7 +120,7 @@ namespace WmiMonitor
          }
          set
          {
-            settings["__Frequency"].SettingLevel = value;
+            Settings["__Frequency"].SettingLevel = value;
          }
       }
 
@@ -128,15 +128,15 @@ namespace WmiMonitor
       {
          get
          {
-            if (settings.ContainsKey("__Frequency"))
+            if (Settings.ContainsKey("__Frequency"))
             {
-               return settings["__Frequency"].Required;
+               return Settings["__Frequency"].Required;
             }
             return false;
          }
          set
          {
-            settings["__Frequency"].Required = value;
+            Settings["__Frequency"].Required = value;
          }
       }
 
@@ -147,24 +147,24 @@ namespace WmiMonitor
       {
          get
          {
-            if (!settings.ContainsKey("__Timeout"))
+            if (!Settings.ContainsKey("__Timeout"))
             {
                return TimeSpan.FromSeconds(300);
             }
             else
             {
-               return TimeSpan.FromSeconds(Convert.ToDouble(settings["__Timeout"].Value));
+               return TimeSpan.FromSeconds(Convert.ToDouble(Settings["__Timeout"].Value));
             }
          }
          set
          {
-            if (!settings.ContainsKey("__Timeout"))
+            if (!Settings.ContainsKey("__Timeout"))
             {
                // continue. setting is only enforced once it is saved to database
-               settings["__Timeout"] = new SettingValue(string.Empty, SettingValueType.Integer, DefaultSettingLevel, true);
+               Settings["__Timeout"] = new SettingValue(string.Empty, SettingValueType.Integer, DefaultSettingLevel, true);
             }
             // Unlike Frequency, no minimum is applied here.
-            settings["__Timeout"].Value = value.TotalSeconds.ToString();
+            Settings["__Timeout"].Value = value.TotalSeconds.ToString();
          }
       }
 
@@ -172,15 +172,15 @@ namespace WmiMonitor
       {
          get
          {
-            if (settings.ContainsKey("__Timeout"))
+            if (Settings.ContainsKey("__Timeout"))
             {
-               return settings["__Timeout"].SettingLevel;
+               return Settings["__Timeout"].SettingLevel;
             }
             return SettingLevel.None;
          }
          set
          {
-            settings["__Timeout"].SettingLevel = value;
+            Settings["__Timeout"].SettingLevel = value;
          }
       }
 
@@ -188,15 +188,15 @@ namespace WmiMonitor
       {
          get
          {
-            if (settings.ContainsKey("__Timeout"))
+            if (Settings.ContainsKey("__Timeout"))
             {
-               return settings["__Timeout"].Required;
+               return Settings["__Timeout"].Required;
             }
             return false;
          }
          set
          {
-            settings["__Timeout"].Required = value;
+            Settings["__Timeout"].Required = value;
          }
       }
 

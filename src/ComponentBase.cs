@@ -214,7 +214,7 @@ namespace WmiMonitor
                 // The result is built in a fixed order: response, statistic, CPU, physical memory,
                 // virtual memory. An item may be a fresh default that is not stored, so edits only
                 // take effect once they are assigned back through the matching property.
-                if (IsPortBased) thr.Add(ResponseTimeThreshold);
+                if (HasResponseTimeSupport) thr.Add(ResponseTimeThreshold);
                 if (HasStatisticData) thr.Add(StatisticDataThreshold);
                 if (IsProcessBased)
                 {
@@ -352,7 +352,7 @@ namespace WmiMonitor
 			Threshold res = null;
 			// A missing threshold yields a new default that is not stored, so each read returns a
 			// different object.
-			if (!thresholds.TryGetValue(thresholdName, out res))
+			if (!Thresholds.TryGetValue(thresholdName, out res))
 			{ // If threshold is not set, return components's defult one
 				bool forTemplate = (DefaultSettingLevel == SettingLevel.Template);
                 res = new Threshold(defaultWarning, defaultCritical, thresholdName, forTemplate, defaultOperator);
@@ -370,7 +370,7 @@ namespace WmiMonitor
 			// The dictionary key is the name passed in, not the threshold's own name.
 			Threshold d_threshold = threshold.Clone();
 			d_threshold.IsForTemplate = (DefaultSettingLevel == SettingLevel.Template);
-			thresholds[thresholdName] = d_threshold;
+			Thresholds[thresholdName] = d_threshold;
 		}
 
 		#endregion
@@ -390,9 +390,8 @@ namespace WmiMonitor
 		{
 			name = cmp.Name;
 			type = cmp.Type;
-			// The dictionary is shared with cmp, not copied, so the level change below can also be
-			// seen through cmp.
-			this.settings = cmp.Settings;
+			// The settings are copied, so the level change below leaves cmp as it was.
+			this.settings = cmp.Settings.ToDictionary(s => s.Key, s => new SettingValue(s.Value.Value, s.Value.ValueType, s.Value.SettingLevel, s.Value.Required), StringComparer.InvariantCultureIgnoreCase);
 			CredentialSetId = cmp.CredentialSetId;
 
             // Every setting becomes instance level, including internal "__" settings. Thresholds

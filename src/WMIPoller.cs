@@ -13,8 +13,10 @@ namespace WmiMonitor
    class WMIPoller
    {
       /// <summary>
-      /// Callbacks are passed through ISynchronizeInvoke so they run on the target's thread. Invoke
-      /// blocks the poller until they return.
+      /// Callbacks are passed through ISynchronizeInvoke so they run on the target's thread. The
+      /// poller waits until they return or stop is signalled, and a callback that has not run when
+      /// stop is signalled is skipped, so a Stop(true) on the target's thread never waits on a poller
+      /// that waits on that thread.
       /// </summary>
       private ISynchronizeInvoke _toNotify;
       private WMIResultsReady _onResultsReady;
@@ -69,8 +71,9 @@ namespace WmiMonitor
          {
             // Join has no timeout and waits for any WMI query in progress.
             _pollingThread.Join();
+            // Without the wait the thread is kept, so that a later Start joins it first.
+            _pollingThread = null;
          }
-         _pollingThread = null;
       }
       #endregion
 
@@ -83,6 +86,9 @@ namespace WmiMonitor
       {
          // Reused across passes while the configured template object stays the same.
          WMIPollingContext current = null; // Live between samples, so the configuration can be reused.
+         // This loop's event. A callback still queued when the loop ends checks it, not the event of
+         // a later Start.
+         ManualResetEvent stopEvent = _stopEvent;
          // Get the first sample right away
          do
          {
@@ -102,7 +108,11 @@ namespace WmiMonitor
                // Nothing is reported after stop is signalled, because the receiver may be closing.
                if (_toNotify != null && _onError != null && !ShouldStop)
                {
-                  try { _toNotify.Invoke(_onError, new Exception[] { ex }); }
+                  try
+                  {
+                     IAsyncResult done = _toNotify.BeginInvoke(new WMIError(delegate(Exception e) { if (!stopEvent.WaitOne(TimeSpan.Zero, false)) _onError(e); }), new Exception[] { ex });
+                     WaitHandle.WaitAny(new WaitHandle[] { done.AsyncWaitHandle, stopEvent });
+                  }
                   catch (InvalidOperationException ex2) // dialog was closed while we were writing an exception
                   {
                      Trace.TraceError("Exception reporting polling error: {0}", ex2);
@@ -116,7 +126,8 @@ namespace WmiMonitor
             {
                try
                {
-                  _toNotify.Invoke(_onResultsReady, new WMIPollingContext[] { current });
+                  IAsyncResult done = _toNotify.BeginInvoke(new WMIResultsReady(delegate(WMIPollingContext c) { if (!stopEvent.WaitOne(TimeSpan.Zero, false)) _onResultsReady(c); }), new WMIPollingContext[] { current });
+                  WaitHandle.WaitAny(new WaitHandle[] { done.AsyncWaitHandle, stopEvent });
                }
                catch (InvalidOperationException ex2) // dialog was closed while we were writing an exception
                {

@@ -58,6 +58,7 @@ namespace WmiMonitor
                   }
 
                   double value = Double.NaN;
+                  double parsed;
                   // Each query starts without the previous poll's error.
                   request.Value.ErrorMessage = string.Empty;
                   try
@@ -71,9 +72,11 @@ namespace WmiMonitor
                            if (p != null && p.Value != null)
                            {
                               // For each object, the first property that parses as a number is
-                              // used. With several objects, the last object's value is kept.
-                              if (Double.TryParse(p.Value.ToString(), out value))
+                              // used. With several objects, the last object's value is kept. A
+                              // failed parse leaves value as it was.
+                              if (Double.TryParse(p.Value.ToString(), out parsed))
                               {
+                                 value = parsed;
                                  request.Value.Value = value;
                                  break; // done with this object
                               }

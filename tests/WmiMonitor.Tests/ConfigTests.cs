@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml;
 using WmiMonitor.UIControls;
 using Xunit;
 
@@ -149,6 +150,28 @@ namespace WmiMonitor.Tests
             Assert.Equal(new[] { 80.0, 90.0 }, new[] { threshold.WarnLevel, threshold.CriticalLevel });
             Assert.Equal(ThresholdOperator.GreaterOrEqual, threshold.ThresholdOperator);
             Assert.Null(read.WmiQueries["Free"].Threshold);
+        }
+
+        [Fact]
+        public void AMonitorFileWithoutItsOptionalSettingsAndThresholdsReadsWithTheDefaults()
+        {
+            string file = Path.Combine(HostsFolder, "Cpu.apm-template");
+            Assert.True(ImportExportApmTemplates.SaveSingleApplicationTemplateToFile(Monitor("Cpu", "Load", "SELECT Load FROM Cpu", null), file));
+            XmlDocument doc = new XmlDocument();
+            doc.Load(file);
+            XmlNamespaceManager ns = new XmlNamespaceManager(doc.NameTable);
+            ns.AddNamespace("a", "http://schemas.valtemex.com/2007/08/APM");
+            foreach (XmlNode node in doc.SelectNodes("//a:ApplicationTemplate/a:Settings | //a:Thresholds", ns))
+            {
+                node.ParentNode.RemoveChild(node);
+            }
+            doc.Save(file);
+
+            // Each read starts from the file, as reading one setting makes the missing ones.
+            Assert.Empty(ImportExportApmTemplates.ApplicationTemplateImportFromFile(file).Single().DisplayableSettings);
+            ApplicationTemplate read = ImportExportApmTemplates.ApplicationTemplateImportFromFile(file).Single();
+            Assert.Equal(TimeSpan.FromSeconds(300), read.Frequency);
+            Assert.True(read.ComponentTemplates[0].StatisticDataThreshold.HasNoThresholds);
         }
 
         [Fact]

@@ -1,5 +1,9 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using WmiMonitor.UIControls;
 using Xunit;
@@ -112,6 +116,61 @@ namespace WmiMonitor.Tests
             load.UpdateQuery(template.WmiQueries["Load"]);
             Assert.True(template.WmiQueries["Load"].QueryResponseSucceeded);
             Assert.Equal(StatusType.OK, load.Status);
+
+            // A value that is no number is no result either, not a zero.
+            WriteHost("server1", null, null, "Cpu.Load=busy");
+            context.RefreshResults();
+            load.UpdateQuery(template.WmiQueries["Load"]);
+            Assert.Equal("No result available for this WMI counter.", Field<ErrorItem>(load, "_errorItem").Description);
+            Assert.Equal(StatusType.Unknown, load.Status);
+        }
+
+        [Fact]
+        public void StopAndRestartWhileAPollIsUnderWayNeitherHangNorLeaveTheOldLoopRunning()
+        {
+            // The host file is a pipe, so the first poll waits in it until the feeder, started
+            // later, puts a plain host file in its place and writes the host into the pipe.
+            WriteHost("source", null, null, "Cpu.Load=5");
+            Process.Start("mkfifo", Path.Combine(HostsFolder, "server1.xml")).WaitForExit();
+            ProcessStartInfo feeder = new ProcessStartInfo("timeout", "60 sh -c 'exec 3>server1.xml; cp source.xml next; mv next server1.xml; cat source.xml >&3'") { UseShellExecute = false, WorkingDirectory = HostsFolder };
+            CurrentConfig.Instance.UseServer("server1", "", "");
+            CurrentConfig.Instance.Template = Monitor("Health", "Load", "SELECT Load FROM Cpu", null);
+            using (Form window = new Form())
+            {
+                window.Show();
+                int shown = 0;
+                WMIPoller poller = new WMIPoller(window, delegate { shown++; }, delegate { shown++; });
+                // A stop or restart that waited on a poller that waits on this thread would wait
+                // for ever: the watchdog ends that wait.
+                Thread test = Thread.CurrentThread;
+                Thread watchdog = new Thread(() => { try { Thread.Sleep(15000); test.Interrupt(); } catch (ThreadInterruptedException) { } });
+                watchdog.Start();
+                try
+                {
+                    poller.Start();
+                    Thread.Sleep(500);
+                    Thread first = Field<Thread>(poller, "_pollingThread");
+                    poller.Stop(false);
+                    Process.Start(feeder);
+                    poller.Start();
+                    Assert.False(first.IsAlive);
+                    // This thread pumps no messages while it sleeps, so the new loop's results
+                    // wait for it.
+                    Thread.Sleep(1500);
+                    poller.Stop(true);
+                }
+                finally
+                {
+                    watchdog.Interrupt();
+                    poller.Stop(false);
+                    for (int i = 0; i < 20; i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(20);
+                    }
+                }
+                Assert.Equal(0, shown);
+            }
         }
 
         [Theory]
@@ -124,6 +183,20 @@ namespace WmiMonitor.Tests
         public void ThresholdStatusFollowsTheOperatorCheckingCriticalFirst(ThresholdOperator op, double warn, double critical, double value, Status expected)
         {
             Assert.Equal(expected, new Threshold(warn, critical, "StatisticData", true, op).CalculateStatus(value));
+        }
+
+        [Fact]
+        public void AComponentListsOnlyTheThresholdsOfItsTypeAndACopyLeavesItsSourceAlone()
+        {
+            ComponentTemplate source = Monitor("Health", "Load", "SELECT Load FROM Cpu", null).ComponentTemplates[0];
+            Assert.Equal(new[] { "StatisticData" }, source.DisplayableThresholds.Select(t => t.Name));
+
+            ComponentTemplate copy = new ComponentTemplate();
+            copy.CopyComponent(source);
+            copy.Settings["Query"].Value = "SELECT Free FROM Mem";
+            Assert.Equal(SettingLevel.Instance, copy.Settings["Query"].SettingLevel);
+            Assert.Equal(SettingLevel.Template, source.Settings["Query"].SettingLevel);
+            Assert.Equal("SELECT Load FROM Cpu", source.Settings["Query"].Value);
         }
 
         [Fact]
