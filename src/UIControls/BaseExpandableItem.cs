@@ -41,6 +41,8 @@ namespace WmiMonitor.UIControls
 
         private string _mktLink = "www.vendor.example";
 
+        private bool _expanded = true;
+
         /// <summary>
         /// Constructor
         /// </summary>
@@ -305,12 +307,12 @@ namespace WmiMonitor.UIControls
         [DefaultValue(true), Category("FreeTool")]
         public bool Expanded
         {
-            get { return pnlOuterContainer.Visible; }
+            get { return _expanded; }
             set{
                 // Goes through toggleBtn_Click so the toggle images and ExpandedChanged stay in
-                // step with the panel, and setting the current value does nothing. Visible reads
-                // false while any ancestor is hidden, so Expanded does too.
-                if (pnlOuterContainer.Visible != value)
+                // step with the panel, and setting the current value does nothing. The state is
+                // kept in a field, because Visible reads false while any ancestor is hidden.
+                if (_expanded != value)
                     toggleBtn_Click(toggleBtn, EventArgs.Empty);
             }
         }
@@ -384,9 +386,9 @@ namespace WmiMonitor.UIControls
         {
             // The visibility flips first, so ExpandedChanged handlers that resize the parent group
             // read the new state.
-            pnlOuterContainer.Visible = !pnlOuterContainer.Visible;
+            pnlOuterContainer.Visible = _expanded = !_expanded;
 
-            if (pnlOuterContainer.Visible)
+            if (_expanded)
             {
                 toggleBtn.HoverImage = Resources.button_expanded_mo;
                 toggleBtn.Image = toggleBtn.NormalImage = Resources.button_expanded;
@@ -472,10 +474,11 @@ namespace WmiMonitor.UIControls
 					startingPoint.Y += item.Height + item.Margin.Bottom;
 				}
 			}
-			// The contents grow to fit their children. With top padding 3, two 30-pixel children
-			// and bottom padding 3, the height is 66. Changing the height here triggers the outer
-			// panel's layout, which sizes itself from this panel.
-			pnlContents.Height = startingPoint.Y + pnlContents.Padding.Bottom;
+			// The contents grow to fit their children and the marketing button docked below them.
+			// With top padding 3, two 30-pixel children and bottom padding 3, the height is 66.
+			// Changing the height here triggers the outer panel's layout, which sizes itself from
+			// this panel.
+			pnlContents.Height = startingPoint.Y + pnlContents.Padding.Bottom + (mktButton.Visible ? mktButton.Height : 0);
 			pnlContents.ResumeLayout();
         }
 
@@ -549,6 +552,14 @@ namespace WmiMonitor.UIControls
             // The caller keeps ownership of the removed item and must dispose it.
             _Items.Remove(item);
             pnlContents.Controls.Remove(item);
+            item.StatusChanged -= new EventHandler(item_StatusChanged);
+            if (item is BaseExpandableItem)
+            {
+                BaseExpandableItem expItem = item as BaseExpandableItem;
+                expItem.ExpandedChanged -= new EventHandler(childItem_ExpandedChanged);
+                expItem.SizeChanged -= new EventHandler(childItem_SizeChanged);
+            }
+            this.CalculateRollupStatus();
             RefreshControl();
         }
 

@@ -62,6 +62,11 @@ namespace WmiMonitor.Tests
                 form.Show();
                 Dictionary<string, QueryDisplayItem> rows = Field<Dictionary<string, QueryDisplayItem>>(form, "_queryDisplayMap");
                 PumpUntil(() => rows.ContainsKey("Load"));
+                // The dialog is opened from the tray while the window is hidden, with the monitor's
+                // group expanded; the new monitor's group starts collapsed all the same.
+                WmiQueryType group = Field<WmiQueryType>(form, "_wmiQuery");
+                group.Expand();
+                form.Hide();
 
                 ConfigForm config = null;
                 Drive(
@@ -103,6 +108,8 @@ namespace WmiMonitor.Tests
                 Call(form, "LaunchConfigDlg");
 
                 PumpUntil(() => rows.ContainsKey("Queue"));
+                form.Show();
+                Assert.False(group.pnlOuterContainer.Visible);
                 Assert.Equal("7", Field<StatusItem>(rows["Queue"], "_statusItem").Description);
                 Assert.Equal(0.6, form.Opacity, 2);
                 Assert.True(form.TopMost);

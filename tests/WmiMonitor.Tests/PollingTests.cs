@@ -173,6 +173,27 @@ namespace WmiMonitor.Tests
             }
         }
 
+        [Fact]
+        public void AGroupRollsUpOnlyItsChildrenAndKeepsTheLastOneAboveItsButton()
+        {
+            using (Form form = new Form())
+            {
+                BaseExpandableItem group = new BaseExpandableItem();
+                form.Controls.Add(group);
+                form.Show();
+                BaseItem ok = new BaseItem { Height = 20, Status = StatusType.OK };
+                BaseItem critical = new BaseItem { Height = 20, Status = StatusType.Critical };
+                group.Add(ok);
+                group.Add(critical);
+                Application.DoEvents();
+                Assert.Equal(StatusType.Critical, group.Status);
+                Assert.True(critical.Bottom <= group.mktButton.Top, critical.Bottom + " > " + group.mktButton.Top);
+
+                group.Remove(critical);
+                Assert.Equal(StatusType.OK, group.Status);
+            }
+        }
+
         [Theory]
         [InlineData(ThresholdOperator.Greater, 80, 90, 95, Status.Critical)]
         [InlineData(ThresholdOperator.Greater, 80, 90, 90, Status.Warning)]
