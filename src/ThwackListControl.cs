@@ -374,6 +374,7 @@ namespace WmiMonitor
 				{
 					MessageBox.Show(string.Format("Unable to download list of monitors from thwack.  The server returned the following error information:\r\n\r\nStatus Code {0} - {1}",
 						(int)response.StatusCode, response.StatusCode), "Error downloading...", MessageBoxButtons.OK, MessageBoxIcon.Error);
+					response.Close();
 					return;
 				}
 			}
@@ -529,6 +530,7 @@ namespace WmiMonitor
 				if (response != null)
 				{
 					result = response.StatusCode;
+					response.Close();
 				}
 			}
 			catch (InvalidDataException dataExp)
@@ -566,7 +568,8 @@ namespace WmiMonitor
 				{
 					webBrowser1.Document.OpenNew(false);
 					string fileIdHtml = string.Format("<p>fileid={0}</p>", info.FileID);
-					string html = string.Format("{0}{1}{3}{2}", HTML_HEAD, info.UnformattedDescription.Trim().Length > 0 ? info.Description : info.Title, HTML_TAIL, fileIdHtml);
+					// The feed's text is encoded, so markup in it shows as text and never runs.
+					string html = string.Format("{0}{1}{3}{2}", HTML_HEAD, HttpUtility.HtmlEncode(info.UnformattedDescription.Trim().Length > 0 ? info.UnformattedDescription : info.Title), HTML_TAIL, fileIdHtml);
 					webBrowser1.Document.Write(html);
 				}
 			}
