@@ -967,8 +967,10 @@ namespace WmiMonitor
             // prevent a.dlg from appearing twice
             if (Application.OpenForms["aboutFrm"] == null)
             {
-                var aboutFrm = new aboutFrm();
-                aboutFrm.ShowDialog();
+                using (var aboutFrm = new aboutFrm())
+                {
+                    aboutFrm.ShowDialog();
+                }
             }
         }
 
@@ -1043,9 +1045,11 @@ namespace WmiMonitor
             {
                 RegistryKey rkApp = Registry.CurrentUser;
 
-                RegistryKey rkRun = rkApp.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run\\", false);
-                // Start-with-Windows counts as enabled when the value exists, whatever it holds.
-                return (null != rkRun.GetValue("ValteMexWmiMonitor"));
+                using (RegistryKey rkRun = rkApp.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run\\", false))
+                {
+                    // Start-with-Windows counts as enabled when the value exists, whatever it holds.
+                    return (null != rkRun.GetValue("ValteMexWmiMonitor"));
+                }
             }
             catch (UnauthorizedAccessException)
             {
@@ -1086,7 +1090,7 @@ namespace WmiMonitor
                         // do nothing
                     }
                 }
-
+                rkRun.Close();
             }
             catch (UnauthorizedAccessException)
             {
@@ -1276,12 +1280,14 @@ namespace WmiMonitor
 
         private void footerPanel_Paint(object sender, PaintEventArgs e)
         {
-            Image logoImage = Properties.Resources.logo_valtemex;
-
-            Rectangle clientBounds = footerPanel.ClientRectangle;
-            // The logo is drawn against the right padding and centred vertically. IsMouseOverLogo
-            // uses the same rectangle.
-            e.Graphics.DrawImage(logoImage, clientBounds.Width - logoImage.Width - footerPanel.Padding.Right, (clientBounds.Height - logoImage.Height) / 2);
+            // Each read of the resource makes a new bitmap, which is released once drawn.
+            using (Image logoImage = Properties.Resources.logo_valtemex)
+            {
+                Rectangle clientBounds = footerPanel.ClientRectangle;
+                // The logo is drawn against the right padding and centred vertically. IsMouseOverLogo
+                // uses the same rectangle.
+                e.Graphics.DrawImage(logoImage, clientBounds.Width - logoImage.Width - footerPanel.Padding.Right, (clientBounds.Height - logoImage.Height) / 2);
+            }
         }
 
         private void footerPanel_MouseClick(object sender, MouseEventArgs e)
@@ -1318,13 +1324,15 @@ namespace WmiMonitor
 
         private bool IsMouseOverLogo(MouseEventArgs e)
         {
-            Image logoImage = Properties.Resources.logo_valtemex;
-            Rectangle clientBounds = footerPanel.ClientRectangle;
-            // This must match the drawing position in footerPanel_Paint, or clicks and the hand
-            // cursor will miss the logo.
-            Rectangle logoBounds = new Rectangle(clientBounds.Width - logoImage.Width - footerPanel.Padding.Right, (footerPanel.ClientRectangle.Height - logoImage.Height) / 2,
-                logoImage.Width, logoImage.Height);
-            return logoBounds.Contains(new Point(e.X, e.Y));
+            using (Image logoImage = Properties.Resources.logo_valtemex)
+            {
+                Rectangle clientBounds = footerPanel.ClientRectangle;
+                // This must match the drawing position in footerPanel_Paint, or clicks and the hand
+                // cursor will miss the logo.
+                Rectangle logoBounds = new Rectangle(clientBounds.Width - logoImage.Width - footerPanel.Padding.Right, (footerPanel.ClientRectangle.Height - logoImage.Height) / 2,
+                    logoImage.Width, logoImage.Height);
+                return logoBounds.Contains(new Point(e.X, e.Y));
+            }
         }
 
 
@@ -1424,7 +1432,9 @@ namespace WmiMonitor
         {
             // The height is measured with wrapping at the label's width, so long messages grow the
             // label downwards.
-            int h = (int)errorLabel.CreateGraphics().MeasureString(errorLabel.Text, errorLabel.Font, errorLabel.Width).Height;
+            int h;
+            using (Graphics g = errorLabel.CreateGraphics())
+                h = (int)g.MeasureString(errorLabel.Text, errorLabel.Font, errorLabel.Width).Height;
             errorLabel.Height = h;
             // The panel is tall enough for the text or the icon, whichever is taller, plus
             // padding. Example: text of 26 and an icon of 20 give max(29, 20) + 13 + 8 = 50.
@@ -1447,12 +1457,17 @@ namespace WmiMonitor
             // (padding 13/8, height 56) it spans 10 to 51.
             top = panel.Padding.Top - 3;
             bottom = panel.Height - panel.Padding.Bottom + 3;
-            SolidBrush myBrush = new SolidBrush(Color.FromArgb(51, 91, 100));
-            // draw a backgound
-            g.FillRectangle(myBrush, 0, top, panel.Width, bottom - top);
+            using (SolidBrush myBrush = new SolidBrush(Color.FromArgb(51, 91, 100)))
+            {
+                // draw a backgound
+                g.FillRectangle(myBrush, 0, top, panel.Width, bottom - top);
+            }
 
-            g.DrawLine(new Pen(Color.FromArgb(100, 119, 122)), 0, top, panel.Width, top);
-            g.DrawLine(new Pen(Color.FromArgb(100, 119, 122)), 0, bottom, panel.Width, bottom);
+            using (Pen pen = new Pen(Color.FromArgb(100, 119, 122)))
+            {
+                g.DrawLine(pen, 0, top, panel.Width, top);
+                g.DrawLine(pen, 0, bottom, panel.Width, bottom);
+            }
         }
 
         /// <summary>

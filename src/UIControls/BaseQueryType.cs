@@ -49,17 +49,19 @@ namespace WmiMonitor.UIControls
         private void BaseOperationType_Paint(Object sender, PaintEventArgs e)
         {
             Graphics g = e.Graphics;
-            Pen solid_pen = new Pen(Color.FromArgb(100, 119, 122));
-            Rectangle bounds = pnlOuterContainer.ClientRectangle;
-            // Rectangle Right and Bottom lie one pixel past the last visible pixel. With a
-            // 47-pixel-high panel, Bottom drops from 47 to 46, so the lower rule stays visible.
-            bounds.Height -= 1;
-            bounds.Width -= 1;
+            using (Pen solid_pen = new Pen(Color.FromArgb(100, 119, 122)))
+            {
+                Rectangle bounds = pnlOuterContainer.ClientRectangle;
+                // Rectangle Right and Bottom lie one pixel past the last visible pixel. With a
+                // 47-pixel-high panel, Bottom drops from 47 to 46, so the lower rule stays visible.
+                bounds.Height -= 1;
+                bounds.Width -= 1;
 
-            // Only horizontal rules are drawn. The sides stay open so stacked items read as one
-            // list.
-            g.DrawLine(solid_pen, bounds.Left, bounds.Top, bounds.Right, bounds.Top);
-            g.DrawLine(solid_pen, bounds.Left, bounds.Bottom, bounds.Right, bounds.Bottom);
+                // Only horizontal rules are drawn. The sides stay open so stacked items read as one
+                // list.
+                g.DrawLine(solid_pen, bounds.Left, bounds.Top, bounds.Right, bounds.Top);
+                g.DrawLine(solid_pen, bounds.Left, bounds.Bottom, bounds.Right, bounds.Bottom);
+            }
         }
 
         private void BaseOperationType_ExpandedChanged(Object sender, EventArgs e)

@@ -114,7 +114,8 @@ namespace WmiMonitor.WizardPanels
 
         private void radioExisting_CheckedChanged(object sender, EventArgs e)
         {
-            cboMonitors.Enabled = true;
+            // Without templates the combo box stays disabled, as the constructor left it.
+            cboMonitors.Enabled = cboMonitors.Items.Count > 0;
         }
 
         private void radioThwack_CheckedChanged(object sender, EventArgs e)
