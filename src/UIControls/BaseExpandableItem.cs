@@ -475,9 +475,9 @@ namespace WmiMonitor.UIControls
 				}
 			}
 			// The contents grow to fit their children and the marketing button docked below them.
-			// With top padding 3, two 30-pixel children and bottom padding 3, the height is 66.
-			// Changing the height here triggers the outer panel's layout, which sizes itself from
-			// this panel.
+			// With top padding 3, two 30-pixel children, bottom padding 3 and no button, the height
+			// is 66. Changing the height here triggers the outer panel's layout, which sizes itself
+			// from this panel.
 			pnlContents.Height = startingPoint.Y + pnlContents.Padding.Bottom + (mktButton.Visible ? mktButton.Height : 0);
 			pnlContents.ResumeLayout();
         }
