@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Net;
-using System.IO.Ports;
 using System.Threading;
 using System.Windows.Forms;
 using System.Net.Sockets;
@@ -14,7 +13,6 @@ using System.Management;
 using WmiMonitor.UIControls;
 using Microsoft.Win32;
 using WmiMonitor.Properties;
-using WmiMonitor;
 
 namespace WmiMonitor
 {
@@ -25,14 +23,14 @@ namespace WmiMonitor
         private System.ComponentModel.IContainer components;
         private NotifyIcon notifyIcon1;
         private ContextMenuStrip contextMenuStrip1;
-        private ToolStripSeparator toolStripMenuItem3;
+        private ToolStripSeparator toolStripSeparator2;
         private ToolStripMenuItem exitToolStripMenuItem;
         private Label addrLabel;
         private PictureBox globalstatusPic;        
         private DoubleBufferPanel maincontentPanel;
         private DoubleBufferPanel maincontentWrapper;
         private ToolStripSeparator toolStripSeparator1;
-        private ToolStripMenuItem toolStripMenuItem1;
+        private ToolStripMenuItem editConfigurationToolStripMenuItem;
         private ToolStripMenuItem aboutToolStripMenuItem;
         private ToolStripMenuItem restoreMenuItem;
         private ErrorProvider exerrorProvider;
@@ -93,9 +91,9 @@ namespace WmiMonitor
             this.topMosttoolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.minimizeOnStartToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.startupMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
+            this.editConfigurationToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.aboutToolStripMenuItem = new ToolStripMenuItem();
-            this.toolStripMenuItem3 = new System.Windows.Forms.ToolStripSeparator();
+            this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
             this.exitToolStripMenuItem = new ToolStripMenuItem();
             this.exerrorProvider = new ErrorProvider(this.components);
             this.maincontentPanel = new WmiMonitor.DoubleBufferPanel();
@@ -151,9 +149,9 @@ namespace WmiMonitor
             this.restoreMenuItem,
             this.toolStripSeparator1,
             this.optionsToolStripMenuItem,
-            this.toolStripMenuItem1,
+            this.editConfigurationToolStripMenuItem,
             this.aboutToolStripMenuItem,
-            this.toolStripMenuItem3,
+            this.toolStripSeparator2,
             this.exitToolStripMenuItem});
             this.contextMenuStrip1.Name = "contextMenuStrip1";
             this.contextMenuStrip1.Size = new System.Drawing.Size(258, 126);
@@ -210,12 +208,12 @@ namespace WmiMonitor
             this.startupMenuItem.Text = "Start When Windows Starts";
             this.startupMenuItem.CheckedChanged += new System.EventHandler(this.startupMenuItem_CheckedChanged);
             // 
-            // toolStripMenuItem1
+            // editConfigurationToolStripMenuItem
             // 
-            this.toolStripMenuItem1.Name = "toolStripMenuItem1";
-            this.toolStripMenuItem1.Size = new System.Drawing.Size(257, 22);
-            this.toolStripMenuItem1.Text = "Edit configuration settings …";
-            this.toolStripMenuItem1.Click += new System.EventHandler(this.toolStripMenuItem1_Click);
+            this.editConfigurationToolStripMenuItem.Name = "editConfigurationToolStripMenuItem";
+            this.editConfigurationToolStripMenuItem.Size = new System.Drawing.Size(257, 22);
+            this.editConfigurationToolStripMenuItem.Text = "Edit configuration settings …";
+            this.editConfigurationToolStripMenuItem.Click += new System.EventHandler(this.editConfigurationToolStripMenuItem_Click);
             // 
             // aboutToolStripMenuItem
             // 
@@ -224,10 +222,10 @@ namespace WmiMonitor
             this.aboutToolStripMenuItem.Text = "About ValteMex WMI Monitor...";
             this.aboutToolStripMenuItem.Click += new System.EventHandler(this.aboutToolStripMenuItem_Click);
             // 
-            // toolStripMenuItem3
+            // toolStripSeparator2
             // 
-            this.toolStripMenuItem3.Name = "toolStripMenuItem3";
-            this.toolStripMenuItem3.Size = new System.Drawing.Size(254, 6);
+            this.toolStripSeparator2.Name = "toolStripSeparator2";
+            this.toolStripSeparator2.Size = new System.Drawing.Size(254, 6);
             // 
             // exitToolStripMenuItem
             // 
@@ -712,7 +710,7 @@ namespace WmiMonitor
             maincontentPanel.ResumeLayout();
         }
 
-        private void toolStripMenuItem1_Click(object sender, EventArgs e)
+        private void editConfigurationToolStripMenuItem_Click(object sender, EventArgs e)
         {
             LaunchConfigDlg();
         }
@@ -910,15 +908,15 @@ namespace WmiMonitor
             name = name.Trim();
 
             // try to parse it into an ip address
-            IPAddress tmpAddr;
+            IPAddress address;
             // Only an IP literal gets a reverse lookup. A host name is shown as typed.
-            if ( IPAddress.TryParse(name, out tmpAddr) )
+            if ( IPAddress.TryParse(name, out address) )
             {
                 // use the async method to prevent a timeout if the DNS entry isn't found - FB64612
-                _dnsAsyncResult = DnsHelperWrapper.BeginGetHostEntry(tmpAddr, null, null);
+                _dnsAsyncResult = DnsHelperWrapper.BeginGetHostEntry(address, null, null);
                 IPHostEntry hostEntry = DnsHelperWrapper.EndGetHostEntry(_dnsAsyncResult);
                 if (hostEntry != null && hostEntry.HostName != null)
-                    name = String.Format("{0} - [{1}]", hostEntry.HostName, tmpAddr.ToString());
+                    name = String.Format("{0} - [{1}]", hostEntry.HostName, address.ToString());
             }
 
             // The label belongs to the UI thread, so the update is posted there instead of set
@@ -1009,14 +1007,14 @@ namespace WmiMonitor
         {
             Form mainfrm = Application.OpenForms["MainForm"];
 
-            int trans = settings.Default.Transparency;
+            int transparency = settings.Default.Transparency;
             // 100 means fully opaque. Any other value is a percentage, for example 85 gives an
             // opacity of 0.85.
-            if (!trans.ToString().Equals("100"))
+            if (transparency != 100)
             {
                 if (mainfrm != null)
                 {
-                    mainfrm.Opacity = double.Parse(settings.Default.Transparency.ToString()) / 100;
+                    mainfrm.Opacity = transparency / 100.0;
                 }
                 settings.Default.TransparencyOn = true;
             }
@@ -1181,8 +1179,8 @@ namespace WmiMonitor
             if (WindowState == FormWindowState.Minimized)
                 return;
 
-            // calcluate non-adjustable height based on current window settings
-            int horizChrome = this.Height - maincontentWrapper.Height;
+            // calculate non-adjustable height based on current window settings
+            int chromeHeight = this.Height - maincontentWrapper.Height;
 
             // auto-size window
             // find all visible children and add its height to matrix
@@ -1205,11 +1203,11 @@ namespace WmiMonitor
             maincontentPanel.SuspendLayout();
 
             // apply upper bounds to height (80% of working area), resize from chrome
-            Height = Math.Min(minimumHeight + horizChrome, SystemInformation.WorkingArea.Height * 8 / 10);
+            Height = Math.Min(minimumHeight + chromeHeight, SystemInformation.WorkingArea.Height * 8 / 10);
 
             // resize content panel (actual viewport)
             maincontentPanel.Height = minimumHeight;
-            maincontentWrapper.Height = Height - horizChrome;
+            maincontentWrapper.Height = Height - chromeHeight;
 
             // apply lower bounds in components, or if we are exceeding the size of the container (scrolling needed)
             if (minimumHeight > maincontentWrapper.Height)
