@@ -744,11 +744,9 @@ namespace WmiMonitor.UIControls
 		/// </summary>
 		private void contextMenuStrip1_Opening(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			WmiQueryType wqt = this as WmiQueryType;
-
 			// The menu opens only on items that are a WmiQueryType. On all others, opening is
 			// cancelled.
-			if (wqt == null)
+			if (!(this is WmiQueryType))
 				e.Cancel = true;
 		}
     }

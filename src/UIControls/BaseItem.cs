@@ -1,5 +1,3 @@
-using System;
-
 namespace WmiMonitor.UIControls
 {
     using System;

@@ -19,9 +19,9 @@ namespace WmiMonitor.UIControls
             Expanded = false;
             MarketingLink = "";
 
-            this.pnlOuterContainer.Paint += new PaintEventHandler(BaseOperationType_Paint);
-            this.ExpandedChanged += new EventHandler(BaseOperationType_ExpandedChanged);
-            this.VisibleChanged += new EventHandler(BaseOperationType_VisibleChanged);
+            this.pnlOuterContainer.Paint += new PaintEventHandler(BaseQueryType_Paint);
+            this.ExpandedChanged += new EventHandler(BaseQueryType_ExpandedChanged);
+            this.VisibleChanged += new EventHandler(BaseQueryType_VisibleChanged);
         }
 
         protected override void Dispose(bool disposing)
@@ -46,10 +46,10 @@ namespace WmiMonitor.UIControls
             this.PerformLayout();
         }
 
-        private void BaseOperationType_Paint(Object sender, PaintEventArgs e)
+        private void BaseQueryType_Paint(Object sender, PaintEventArgs e)
         {
             Graphics g = e.Graphics;
-            using (Pen solid_pen = new Pen(Color.FromArgb(100, 119, 122)))
+            using (Pen pen = new Pen(Color.FromArgb(100, 119, 122)))
             {
                 Rectangle bounds = pnlOuterContainer.ClientRectangle;
                 // Rectangle Right and Bottom lie one pixel past the last visible pixel. With a
@@ -59,12 +59,12 @@ namespace WmiMonitor.UIControls
 
                 // Only horizontal rules are drawn. The sides stay open so stacked items read as one
                 // list.
-                g.DrawLine(solid_pen, bounds.Left, bounds.Top, bounds.Right, bounds.Top);
-                g.DrawLine(solid_pen, bounds.Left, bounds.Bottom, bounds.Right, bounds.Bottom);
+                g.DrawLine(pen, bounds.Left, bounds.Top, bounds.Right, bounds.Top);
+                g.DrawLine(pen, bounds.Left, bounds.Bottom, bounds.Right, bounds.Bottom);
             }
         }
 
-        private void BaseOperationType_ExpandedChanged(Object sender, EventArgs e)
+        private void BaseQueryType_ExpandedChanged(Object sender, EventArgs e)
         {
             RefreshControl();
         }
@@ -76,7 +76,7 @@ namespace WmiMonitor.UIControls
             Status = StatusType.Unknown;
         }
 
-        private void BaseOperationType_VisibleChanged(Object sender, EventArgs e)
+        private void BaseQueryType_VisibleChanged(Object sender, EventArgs e)
         {
             // Only becoming visible triggers a refresh; hiding does nothing.
             if (Visible)

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using WmiMonitor.Properties;
-using WmiMonitor.UIControls;
 
 namespace WmiMonitor.UIControls
 {
@@ -33,8 +32,8 @@ namespace WmiMonitor.UIControls
             // collapse does not call it.
             this.Expanded = false;
 
-            this.ExpandedChanged +=new EventHandler(BaseOperation_ExpandedChanged);
-            this.VisibleChanged += new EventHandler(BaseOperation_VisibleChanged);
+            this.ExpandedChanged +=new EventHandler(QueryDisplayItem_ExpandedChanged);
+            this.VisibleChanged += new EventHandler(QueryDisplayItem_VisibleChanged);
 
             // request must not be null: its Name is read here, and SetupSubItems reads its
             // Threshold.
@@ -175,7 +174,7 @@ namespace WmiMonitor.UIControls
 			_errorItem.Visible = false;
 			_statusItem.Visible = true;
 
-            this.Title = string.Format("{0}", request.Name);
+            this.Title = request.Name;
 
             // Without limits, the value is always shown as OK. The child's status reaches this
             // item's Status through the rollup wired in Add.
@@ -224,12 +223,12 @@ namespace WmiMonitor.UIControls
 		{
 		}
 
-        private void BaseOperation_ExpandedChanged(object sender, EventArgs e)
+        private void QueryDisplayItem_ExpandedChanged(object sender, EventArgs e)
         {
             RefreshControl();
         }
 
-        private void BaseOperation_VisibleChanged(object sender, EventArgs e)
+        private void QueryDisplayItem_VisibleChanged(object sender, EventArgs e)
         {
             if (this.Visible)
                 RefreshControl();
