@@ -171,7 +171,6 @@ namespace WmiMonitor
          this.ComponentTemplates.Remove(componentTemplate);
          // The item is added to the deleted list even if it was not in ComponentTemplates.
          this.DeletedComponentTemplates.Add(componentTemplate);
-         return;
       }
 
       /// <summary>

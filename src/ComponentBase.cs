@@ -192,14 +192,14 @@ namespace WmiMonitor
 			{
 				// The copy keeps case-insensitive keys. Removing from the copy while looping over
 				// the original avoids changing the collection being enumerated.
-				Dictionary<string, SettingValue> d_settings = new Dictionary<string, SettingValue>(this.settings, StringComparer.InvariantCultureIgnoreCase);
+				Dictionary<string, SettingValue> displayableSettings = new Dictionary<string, SettingValue>(this.settings, StringComparer.InvariantCultureIgnoreCase);
 				foreach (string key in this.settings.Keys)
 				{
 					// Internally used settings start with "__"
 					if (key.StartsWith("__"))
-						d_settings.Remove(key);
+						displayableSettings.Remove(key);
 				}
-				return d_settings;
+				return displayableSettings;
 			}
 		}
 		#endregion
@@ -368,9 +368,9 @@ namespace WmiMonitor
 		{
 			// The stored copy is cloned so later changes to the caller's object don't affect it.
 			// The dictionary key is the name passed in, not the threshold's own name.
-			Threshold d_threshold = threshold.Clone();
-			d_threshold.IsForTemplate = (DefaultSettingLevel == SettingLevel.Template);
-			Thresholds[thresholdName] = d_threshold;
+			Threshold storedThreshold = threshold.Clone();
+			storedThreshold.IsForTemplate = (DefaultSettingLevel == SettingLevel.Template);
+			Thresholds[thresholdName] = storedThreshold;
 		}
 
 		#endregion

@@ -84,8 +84,8 @@ namespace WmiMonitor
                 // without this rewind ReadObject would see no data. A non-seekable stream is read
                 // from its current position.
                 if (data.CanSeek) data.Position = 0; // Rewind stream
-                DataContractSerializer rSerializer = new DataContractSerializer(typeof(List<ApplicationTemplate>));
-                ret = CleanRedundantAppTemplateData((List<ApplicationTemplate>)rSerializer.ReadObject(data));
+                DataContractSerializer serializer = new DataContractSerializer(typeof(List<ApplicationTemplate>));
+                ret = CleanRedundantAppTemplateData((List<ApplicationTemplate>)serializer.ReadObject(data));
             }
             catch (Exception ex)
             {
@@ -108,14 +108,14 @@ namespace WmiMonitor
                 return false;
 
             bool ret = false;
-            FileStream t = null;
+            FileStream stream = null;
             try
             {
                 // FileMode.Create truncates an existing file, so a failed write can leave it empty
                 // or partial while the method returns false.
-                t = new FileStream(filename, FileMode.Create);
-                ret = ApplicationTemplateExportToStream(list, t);
-                t.Flush();
+                stream = new FileStream(filename, FileMode.Create);
+                ret = ApplicationTemplateExportToStream(list, stream);
+                stream.Flush();
             }
             catch (Exception ex)
             {
@@ -123,8 +123,8 @@ namespace WmiMonitor
             }
             finally
             {
-                if (t != null)
-                    t.Close();
+                if (stream != null)
+                    stream.Close();
             }
             return ret;
         }
@@ -167,9 +167,9 @@ namespace WmiMonitor
 
         private static List<ApplicationTemplate> CleanRedundantAppTemplateData(List<ApplicationTemplate> list)
         {
-            foreach (var lt in list)
+            foreach (var template in list)
             {
-                foreach (var ct in lt.ComponentTemplates)
+                foreach (var ct in template.ComponentTemplates)
                 {
                     // Zeroed on both save and load, so no credential link leaves or enters through
                     // a template file.

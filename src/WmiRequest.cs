@@ -14,7 +14,7 @@ namespace WmiMonitor
         private string _name=string.Empty;
         private string _query=string.Empty;
         private int _warnThreshold=settings.Default.Wmi_Warn;
-        private int _errTheshold=settings.Default.Wmi_Critical;
+        private int _errThreshold=settings.Default.Wmi_Critical;
         private string _servername=string.Empty;
         private string _errMsg=string.Empty;
 
