@@ -265,7 +265,7 @@ namespace WmiMonitor
 				try
 				{
 					TimeSpan elapsed = DateTime.Now - _lastCacheUpdate;
-					if ((elapsed.TotalMilliseconds > ThwackListControl.CACHE_AGEOUT.TotalMilliseconds))
+					if (elapsed.TotalMilliseconds > ThwackListControl.CACHE_AGEOUT.TotalMilliseconds)
 					{
 						ThwackListControl._list.Clear();
 						LoadListFromThwack();
@@ -487,7 +487,7 @@ namespace WmiMonitor
 			HttpStatusCode result = HttpStatusCode.OK;
 
 			WebResponse resp = null;
-			Stream s = null;
+			Stream resultsStream = null;
 			StreamReader sr = null;
 			try
 			{
@@ -518,8 +518,7 @@ namespace WmiMonitor
 				{
 					result = httpWebResponse.StatusCode;
 				}
-                Stream resultsStream = resp.GetResponseStream();
-                s = resultsStream;
+				resultsStream = resp.GetResponseStream();
 				sr = new StreamReader(resultsStream);
 				list = ImportExportApmTemplates.ApplicationTemplateImportFromXmlStream(resultsStream);
 				sr.ReadToEnd();
@@ -545,8 +544,8 @@ namespace WmiMonitor
 			{
 				if (sr != null)
 					sr.Close();
-				if (s != null)
-					s.Close();
+				if (resultsStream != null)
+					resultsStream.Close();
 			}
 
 			return result;
@@ -697,11 +696,6 @@ namespace WmiMonitor
 		{
 			if (e.NewValue == CheckState.Checked)
 			{
-				List<ListViewItem> checkedItems = new List<ListViewItem>();
-				foreach (ListViewItem checkedItem in this.listView1.CheckedItems)
-				{
-					checkedItems.Add(checkedItem);
-				}
 				foreach (ListViewItem checkedItem in this.listView1.CheckedItems)
 				{
 					checkedItem.Checked = false;

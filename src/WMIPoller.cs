@@ -146,8 +146,7 @@ namespace WmiMonitor
 
       private WMIPollingContext Poll(WMIPollingContext previous)
       {
-         WMIPollingContext current = GetCurrentValues(previous);
-         return current;
+         return GetCurrentValues(previous);
       }
 
       private WMIPollingContext GetCurrentValues(WMIPollingContext previous)

@@ -18,9 +18,9 @@ namespace WmiMonitor
       private ApplicationTemplate _template;
 		private ManualResetEvent _stopEvent;
 
-      public WMIPollingContext(ManualResetEvent StopEvent, ApplicationTemplate template)
+      public WMIPollingContext(ManualResetEvent stopEvent, ApplicationTemplate template)
 		{
-			_stopEvent = StopEvent;
+			_stopEvent = stopEvent;
 			_template = template;
 		}
 
@@ -40,8 +40,7 @@ namespace WmiMonitor
          if ((_template != null) && (CurrentConfig.Instance.WmiCredential != null))
          {
             queries = _template.WmiQueries;
-            var c = CurrentConfig.Instance.WmiCredential;
-            var options = c.ToConnectionOptions();
+            var options = CurrentConfig.Instance.WmiCredential.ToConnectionOptions();
             if (options != null)
             {
                var scope = new ManagementScope(string.Format(@"\\{0}\root\cimv2", settings.Default.HostAddr), options);

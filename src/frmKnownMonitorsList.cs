@@ -161,10 +161,10 @@ namespace WmiMonitor
                     stream = System.IO.File.OpenWrite(dialog.FileName);
                     fileOk = true;
                 }
-                catch (Exception e1)
+                catch (Exception ex)
                 {
                     fileOk = false;
-                    MessageBox.Show(string.Format("Unable to overwrite file '{0}'.{1}{1}{2}", dialog.FileName, Environment.NewLine, e1.Message), "Failed to save monitor", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    MessageBox.Show(string.Format("Unable to overwrite file '{0}'.{1}{1}{2}", dialog.FileName, Environment.NewLine, ex.Message), "Failed to save monitor", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
                 finally
                 {
