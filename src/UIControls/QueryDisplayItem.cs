@@ -85,11 +85,11 @@ namespace WmiMonitor.UIControls
                 {
                     // For Less or LessOrEqual, the warning limit is preferred and scaled by 10: a
                     // warning limit of 20 gives 200.
-                    _statusItem.MaximumStat = Convert.ToInt32(WarnThreshold * 10);//radical threshold value
+                    _statusItem.MaximumStat = Convert.ToInt32(WarnThreshold * 10);
                 }
                 else if (request.Threshold.HasCriticalThreshold)
                 {
-                    _statusItem.MaximumStat = Convert.ToInt32(CriticalThreshold * 10);//radical threshold value
+                    _statusItem.MaximumStat = Convert.ToInt32(CriticalThreshold * 10);
                 }
                 else
                 {
